@@ -186,8 +186,9 @@ namespace PyXML2Word
                 {
                     StackFrame frame = frames[i];
                     string fileName = Path.GetFileName(frame.GetFileName());
+                    // Mono gives no method for its wrapper frames.
                     description += string.Format("{0} ({1}:{2})\n",
-                        frame.GetMethod().Name,
+                        frame.GetMethod()?.Name,
                         fileName, frame.GetFileLineNumber());
                 }
 

@@ -10,14 +10,11 @@ using Microsoft.Win32;
 using uno;
 using unoidl.com.sun.star.beans;
 using unoidl.com.sun.star.container;
-using unoidl.com.sun.star.drawing;
 using unoidl.com.sun.star.frame;
-using unoidl.com.sun.star.graphic;
 using unoidl.com.sun.star.lang;
 using unoidl.com.sun.star.style;
 using unoidl.com.sun.star.table;
 using unoidl.com.sun.star.text;
-using unoidl.com.sun.star.ui;
 using unoidl.com.sun.star.ucb;
 using unoidl.com.sun.star.util;
 

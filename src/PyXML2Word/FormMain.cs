@@ -1,13 +1,11 @@
 /*
  * Fills a Word template with values from an XML export, or opens the template for editing behind a
- * small always-on-top toolbar. The constructor stores up to four command-line arguments in pCl,
- * and Form1_Shown then picks the mode. In fill mode CopyXML2Word creates a new document from the
- * template and calls LoadXMLFromFile to build headDnrs, footDnrs and myRows. It then writes the
- * header and footer form fields, grows the first table by one row per article or text section, and
- * can save the result. In edit mode OpenTemplate opens the template file itself and finds its Word
- * window by title through EnumWindows, and the timer closes the toolbar once that window is gone.
- * Word is driven only through late-bound reflection calls, so every member name is resolved at run
- * time.
+ * small always-on-top toolbar. CommonClass now runs the session and shows this form as the edit
+ * toolbar once the template is open: on Shown it closes the progress bar and starts the timer, the
+ * buttons go through CommonClass, and the timer closes the toolbar once the window that CommonClass
+ * found is gone. The older members below (pCl, LoadXMLFromFile, OpenTemplate, CopyXML2Word) are
+ * from the version that ran the whole session in this form; Word is driven there only through
+ * late-bound reflection calls, so every member name is resolved at run time.
  */
 using System.Collections;
 using System;
@@ -21,9 +19,9 @@ using System.IO;
 namespace PyXML2Word
 {
 	/// <summary>
-	/// Summary description for Form1.
+	/// Summary description for FormMain.
 	/// </summary>
-	public class Form1 : System.Windows.Forms.Form
+	public class FormMain : System.Windows.Forms.Form
 	{
 		/// <summary>
 		/// Arguments are read by position: XML file, template, output document, then the edit flag.
@@ -31,7 +29,7 @@ namespace PyXML2Word
 		/// what they got and the rest stay at their defaults. With two arguments, for example, the
 		/// output name stays "" (no save) and edit mode stays false.
 		/// </summary>
-		public Form1(string[] args)
+		public FormMain(string[] args)
 		{
 			//
 			// Required for Windows Form Designer support
@@ -51,6 +49,18 @@ namespace PyXML2Word
 			}
 			catch{}
 		}
+
+		/// <summary>
+		/// The edit toolbar of a session that CommonClass has started: its buttons go through
+		/// commonClass.
+		/// </summary>
+		public FormMain(CommonClass commonClass)
+		{
+			InitializeComponent();
+			m_CommonClass = commonClass;
+		}
+
+		private CommonClass m_CommonClass;
 
 		#region "Klassdefinitioner"
 		public class pathClass
@@ -138,60 +148,6 @@ namespace PyXML2Word
 		#region "Externa declarations"
 
 		/// <summary>
-		/// Callback signature for EnumWindows: returning true continues the enumeration, false
-		/// stops it.
-		/// </summary>
-		public delegate bool IECallBack(int hwnd, int lParam);
-		
-		/// <summary>
-		/// user32 imports; EnumWindows, GetWindowText and FindWindow take window handles as int,
-		/// and FindWindow returns 0 when no window matches.
-		/// </summary>
-		public class MyApi
-		{
-			[DllImport("user32.Dll",EntryPoint="EnumWindows")]
-			public static extern int EnumWindows(Form1.IECallBack x, int y);
-
-			[DllImport("User32.Dll",EntryPoint="GetWindowText")]
-			public static extern void GetWindowText(int h,System.Text.StringBuilder s,int nMaxCount);
-
-			[DllImport("user32.dll")]
-			public static extern int FindWindow(string strclassName, string strWindowName);
-		
-			[DllImport("user32.dll")]
-			public static extern int SetParent(IntPtr hWndChild, IntPtr hWndNewParent);
-
-			[DllImport("user32.dll")]
-			public static extern bool ReleaseCapture();
-
-			[DllImport("user32.dll")]
-			public static extern int SendMessage(IntPtr hWnd, // handle to destination window
-				int Msg, // message
-				int wParam, // first message parameter
-				int lParam // second message parameter
-				);
-			[DllImport("user32.dll")]
-			public static extern bool SetWindowPos(
-				IntPtr hWnd,             // window handle
-				IntPtr hWndInsertAfter,  // placement-order handle
-				int X,                   // horizontal position
-				int Y,                   // vertical position
-				int cx,                  // width
-				int cy,                  // height
-				uint uFlags              // window positioning flags
-				);
-            
-
-            /// <summary>
-            /// Standard Win32 values: the non-client left-button-down message and the hit-test code
-            /// for a title bar.
-            /// </summary>
-            public const int WM_NCLBUTTONDOWN = 0xA1;
-			public const int HTCAPTION = 0x2;        
-      
-		}
-
-		/// <summary>
 		/// Wraps a raw window handle as an IWin32Window, the type Windows Forms accepts as the
 		/// owner of a dialog or message box.
 		/// </summary>
@@ -226,7 +182,7 @@ namespace PyXML2Word
 		private System.Windows.Forms.Button btnDelete;
 		private System.Windows.Forms.Button btnHelp;
 		/// <summary>
-		/// Ticks every 500 ms, but only after Form1_Shown enables it in edit mode.
+		/// Ticks every 500 ms, once Form1_Shown has enabled it.
 		/// </summary>
 		private System.Windows.Forms.Timer timer1;
 
@@ -259,29 +215,24 @@ namespace PyXML2Word
 		private int 				artRowCount;
 
 		/// <summary>
-		/// Shown while the work in Form1_Shown runs, then closed and set to null there.
-		/// </summary>
-		public Form4 formGif = new Form4();
-
-		/// <summary>
 		/// Each Bitmap is read from a resource embedded under Form1's namespace. For each button,
 		/// _1 is the normal image and _2 the one shown while the pointer is over it.
 		/// </summary>
-		private Bitmap bmp1_1 = new Bitmap(typeof(Form1), "xmlbutton1_1.bmp");
-		private Bitmap bmp1_2 = new Bitmap(typeof(Form1), "xmlbutton1_2.bmp");
-		private Bitmap bmp1_3 = new Bitmap(typeof(Form1), "xmlbutton1_3.bmp");
+		private Bitmap bmp1_1 = new Bitmap(typeof(FormMain), "xmlbutton1_1.bmp");
+		private Bitmap bmp1_2 = new Bitmap(typeof(FormMain), "xmlbutton1_2.bmp");
+		private Bitmap bmp1_3 = new Bitmap(typeof(FormMain), "xmlbutton1_3.bmp");
 
-		private Bitmap bmp2_1 = new Bitmap(typeof(Form1), "xmlbutton2_1.bmp");
-		private Bitmap bmp2_2 = new Bitmap(typeof(Form1), "xmlbutton2_2.bmp");
-		private Bitmap bmp2_3 = new Bitmap(typeof(Form1), "xmlbutton2_3.bmp");
+		private Bitmap bmp2_1 = new Bitmap(typeof(FormMain), "xmlbutton2_1.bmp");
+		private Bitmap bmp2_2 = new Bitmap(typeof(FormMain), "xmlbutton2_2.bmp");
+		private Bitmap bmp2_3 = new Bitmap(typeof(FormMain), "xmlbutton2_3.bmp");
 
-		private Bitmap bmp3_1 = new Bitmap(typeof(Form1), "xmlbutton3_1.bmp");
-		private Bitmap bmp3_2 = new Bitmap(typeof(Form1), "xmlbutton3_2.bmp");
-		private Bitmap bmp3_3 = new Bitmap(typeof(Form1), "xmlbutton3_3.bmp");
+		private Bitmap bmp3_1 = new Bitmap(typeof(FormMain), "xmlbutton3_1.bmp");
+		private Bitmap bmp3_2 = new Bitmap(typeof(FormMain), "xmlbutton3_2.bmp");
+		private Bitmap bmp3_3 = new Bitmap(typeof(FormMain), "xmlbutton3_3.bmp");
 
-		private Bitmap bmp4_1 = new Bitmap(typeof(Form1), "xmlbutton4_1.bmp");
-		private Bitmap bmp4_2 = new Bitmap(typeof(Form1), "xmlbutton4_2.bmp");
-		private Bitmap bmp4_3 = new Bitmap(typeof(Form1), "xmlbutton4_3.bmp");
+		private Bitmap bmp4_1 = new Bitmap(typeof(FormMain), "xmlbutton4_1.bmp");
+		private Bitmap bmp4_2 = new Bitmap(typeof(FormMain), "xmlbutton4_2.bmp");
+		private Bitmap bmp4_3 = new Bitmap(typeof(FormMain), "xmlbutton4_3.bmp");
 
 		/// <summary>
 		/// Header and footer data numbers keyed by datanr. Unlike myRows they are never cleared, so
@@ -303,7 +254,7 @@ namespace PyXML2Word
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Form1));
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormMain));
 			this.btnField = new System.Windows.Forms.Button();
 			this.btnQuit = new System.Windows.Forms.Button();
 			this.btnDelete = new System.Windows.Forms.Button();
@@ -491,10 +442,10 @@ namespace PyXML2Word
 			//liop through descr
 			foreach(int key in myRows.artRowDescr.Keys)
 			{
-				artRowDescrtmp = (Form1.dnrType)myRows.artRowDescr[key];
+				artRowDescrtmp = (FormMain.dnrType)myRows.artRowDescr[key];
 
 				//get new artrow
-				artTmp = new Form1.dnrType();
+				artTmp = new FormMain.dnrType();
 
 				//set data	
 				artTmp.id = artRowDescrtmp.id;
@@ -520,10 +471,10 @@ namespace PyXML2Word
 			//liop through descr
 			foreach(int key in myRows.textRowDescr.Keys)
 			{
-				artRowDescrtmp = (Form1.dnrType)myRows.textRowDescr[key];
+				artRowDescrtmp = (FormMain.dnrType)myRows.textRowDescr[key];
 
 				//get new artrow
-				artTmp = new Form1.dnrType();
+				artTmp = new FormMain.dnrType();
 
 				//set data	
 				artTmp.id = artRowDescrtmp.id;
@@ -656,7 +607,7 @@ namespace PyXML2Word
 									//namn
 									if(xReader.GetAttribute("type")=="data")
 									{
-										dnrType htmp = new PyXML2Word.Form1.dnrType();
+										dnrType htmp = new PyXML2Word.FormMain.dnrType();
 										// Convert.ToInt32 gives 0 when datanr is absent and throws
 										// on non-numeric text; the outer catch turns that into the
 										// load error message.
@@ -681,7 +632,7 @@ namespace PyXML2Word
 								{
 									if(xReader.GetAttribute("type")=="data")
 									{
-										dnrType htmp = new PyXML2Word.Form1.dnrType();
+										dnrType htmp = new PyXML2Word.FormMain.dnrType();
 										htmp.dnr = Convert.ToInt32(xReader.GetAttribute("datanr"));
 										htmp.id = xReader.GetAttribute("id");
 										htmp.name = xReader.ReadString();
@@ -701,7 +652,7 @@ namespace PyXML2Word
 								{
 									if(xReader.GetAttribute("type")=="data")
 									{
-										dnrType htmp = new PyXML2Word.Form1.dnrType();
+										dnrType htmp = new PyXML2Word.FormMain.dnrType();
 										htmp.dnr = Convert.ToInt32(xReader.GetAttribute("datanr"));
 										htmp.id = xReader.GetAttribute("id");
 										htmp.name = xReader.ReadString();
@@ -720,7 +671,7 @@ namespace PyXML2Word
 								{
 									if(xReader.GetAttribute("type")=="data")
 									{
-										dnrType htmp = new PyXML2Word.Form1.dnrType();
+										dnrType htmp = new PyXML2Word.FormMain.dnrType();
 										htmp.dnr = Convert.ToInt32(xReader.GetAttribute("datanr"));
 										htmp.id = xReader.GetAttribute("id");
 										htmp.name = xReader.ReadString();
@@ -748,7 +699,7 @@ namespace PyXML2Word
 									// gets its text; ids with no definition are ignored.
 									foreach(int ii2 in headDnrs.Keys)
 									{
-										tmpDnrs = (PyXML2Word.Form1.dnrType)headDnrs[ii2];		
+										tmpDnrs = (PyXML2Word.FormMain.dnrType)headDnrs[ii2];		
 										if(tmpDnrs.id == tmpId)
 										{
 											tmpDnrs.value = xReader.ReadString();
@@ -767,7 +718,7 @@ namespace PyXML2Word
 									foreach(int jj in artTmp.dnrs.Keys)
 									{
 										//item
-										tmp = (PyXML2Word.Form1.dnrType)artTmp.dnrs[jj];		
+										tmp = (PyXML2Word.FormMain.dnrType)artTmp.dnrs[jj];		
 
 										//check id
 										if(tmp.id == tmpId)
@@ -791,7 +742,7 @@ namespace PyXML2Word
 									foreach(int jj in txtTmp.dnrs.Keys)
 									{
 										//item
-										tmp = (PyXML2Word.Form1.dnrType)txtTmp.dnrs[jj];		
+										tmp = (PyXML2Word.FormMain.dnrType)txtTmp.dnrs[jj];		
 
 										//check id
 										if(tmp.id == tmpId)
@@ -810,7 +761,7 @@ namespace PyXML2Word
 									// header.
 									foreach(int jj in footDnrs.Keys)
 									{
-										tmp = (PyXML2Word.Form1.dnrType)footDnrs[jj];
+										tmp = (PyXML2Word.FormMain.dnrType)footDnrs[jj];
 										if(tmp.id == tmpId)
 										{
 											tmp.value = xReader.ReadString();
@@ -905,7 +856,7 @@ namespace PyXML2Word
 				// The callback runs synchronously for each top-level window and stops at the first
 				// title containing both WORD_CAPTION and sDocBaseName, so WordDlgCaption is set
 				// before EnumWindows returns.
-				MyApi.EnumWindows( new IECallBack( Form1.EnumWindowCallBack ), 0);
+				WinApi.NativeMethods.EnumWindows( new WinApi.NativeMethods.IECallBack( FormMain.EnumWindowCallBack ), 0);
 
 				// An empty caption means no window matched, and the timer would have nothing to
 				// watch.
@@ -1369,7 +1320,7 @@ namespace PyXML2Word
 			// The buffer limits the copied title to 512 characters including the terminator, so a
 			// longer title is cut.
 			System.Text.StringBuilder sb= new System.Text.StringBuilder(512);
-			MyApi.GetWindowText(hwnd, sb ,sb.Capacity);
+			WinApi.NativeMethods.GetWindowText(hwnd, sb ,sb.Capacity);
             
 			//Her skal det søkes etter vinduet
 			if(sb.ToString().IndexOf(WORD_CAPTION)==-1 || sb.ToString().IndexOf(sDocBaseName)==-1)
@@ -1401,94 +1352,9 @@ namespace PyXML2Word
 		 *------------------------------------------*/
 		private void Form1_Shown(object sender, System.EventArgs e)
 		{
-			//dölj
-			this.Visible = false;			  
-
-			//uppdatera
-			Application.DoEvents();
-
-			//visa
-			formGif.Show();
-
-						
-			//Se till att sökvägar finns?
-			//finns sökord via programstart, fråga efter
-			//sökvägarna
-			if((pCl.gsXMLFileName == "") | (pCl.gsWordTemplateName == ""))
-			{
-				//Ej full info, ta in i anropande program
-				Form3 form3 = new Form3(pCl);
-				// Form3 is given the same pCl instance, and the checks below read its fields again
-				// after the dialog closes.
-				form3.ShowDialog();
-			}
-
-
-			/*
-			 * Ska någon mall redigeras?
-			 ----------------------------------------------------*/
-			if(pCl.gbEditTemplate)
-			{
-				//Hämta info in i minnet
-				if(pCl.gsWordTemplateName != "")
-				{
-					
-					//Hämta mallen till Word
-					if(OpenTemplate()==false)
-					{
-						//Närgot totalt fel, ex ska inte kunna redigera xml
-						pCl.gbEditTemplate = false;
-					}
-					else
-					{
-						//timer
-						timer1.Enabled = true;
-					}
-					
-				}
-				else
-				{
-
-					//Felmeddelande!
-					MessageBox.Show("Sökvägar saknas. Bearbetning avbruten.");
-				}
-			}
-			else
-			{
-				//Helt bearbeta mallen
-				//Helt sökvägar finns!
-
-				//måste finnas, annars varför open?
-				if((pCl.gsXMLFileName != "") & (pCl.gsWordTemplateName != ""))
-				{
-					//bearbeta
-					CopyXML2Word();
-				}
-				else
-				{
-					//Felmeddelande!
-					MessageBox.Show("Sökvägar saknas. Bearbetning avbruten.");
-				}
-			}
-
-
-
-			// In fill mode the form closes after its single run. In edit mode it is shown as the
-			// toolbar, also when the template name was empty, though then without the timer.
-			formGif.Close();
-			formGif = null;
-			
-			//stäng
-			if(!pCl.gbEditTemplate)
-			{
-				//stäng
-				this.Close();
-			}
-			else
-			{
-				//öppna
-				this.Visible = true;
-			}
+			// The progress bar that StartUpSession opened closes once the toolbar shows.
+			m_CommonClass.StopProgressBar();
+			timer1.Enabled = true;
 		}
 
 
@@ -1544,10 +1410,8 @@ namespace PyXML2Word
 
 		private void button1_Click_2(object sender, System.EventArgs e)
 		{
-			// Form2 is shown modally with headDnrs, footDnrs, myRows and the Word instance, so the
-			// toolbar waits until it closes.
-			Form2 form2 = new Form2(headDnrs,footDnrs,myRows, wordApplication);
-			form2.ShowDialog();
+			// The field dialog is shown modally, so the toolbar waits until it closes.
+			m_CommonClass.OpenFormFieldsDialog();
 		}
 
 		private void button2_Click_1(object sender, System.EventArgs e)
@@ -1559,11 +1423,8 @@ namespace PyXML2Word
 
 		private void button3_Click_1(object sender, System.EventArgs e)
 		{
-			// The selection is fetched fresh on each click, so it is whatever is selected in Word
-			// at that moment. Delete with both arguments missing uses Word's defaults: it removes
-			// the selected content, or one character when nothing is selected.
-			wordSelection =  wordType.InvokeMember("Selection", System.Reflection.BindingFlags.GetProperty, null, wordApplication, null);
-			wordSelection.GetType().InvokeMember("Delete", System.Reflection.BindingFlags.InvokeMethod, null, wordSelection, new object[]{System.Type.Missing,System.Type.Missing});
+			// Whatever is selected in the document at that moment is deleted.
+			m_CommonClass.DeleteSelection();
 		}
 		#region "Image hantering"
 
@@ -1615,8 +1476,8 @@ namespace PyXML2Word
 		private void button4_Click(object sender, EventArgs e)
 		{
 			// The help window is modal.
-			Form5 form5 = new Form5();
-			form5.ShowDialog();
+			FormHelp formHelp = new FormHelp();
+			formHelp.ShowDialog();
 		}
 
 		private void timer1_Tick(object sender, EventArgs e)
@@ -1624,10 +1485,10 @@ namespace PyXML2Word
 			try
 			{
 			
-				// The lookup needs both the class name and exactly the caption OpenTemplate found.
-				// When no window matches, because the document was closed or its title changed,
-				// the toolbar closes itself.
-				int hwnd = MyApi.FindWindow("OpusApp", WordDlgCaption);
+				// The lookup needs exactly the caption that CommonClass found. When no window
+				// matches, because the document was closed or its title changed, the toolbar
+				// closes itself.
+				int hwnd = m_CommonClass.FindWindow();
 				// Any exception is swallowed, so a failed lookup never stops the timer.
 				if(hwnd == 0)
 				{
