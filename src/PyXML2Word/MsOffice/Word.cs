@@ -50,9 +50,7 @@ namespace PyXML2Word.MsOffice
         public string OpenTemplate(string filePath)
         {
             Process[] proc1 = Process.GetProcessesByName(PROC_WORD);
-            Type objType = Type.GetTypeFromProgID("Word.Application");
-
-            wordApplication = Activator.CreateInstance(objType);
+            wordApplication = Microsoft.VisualBasic.Interaction.CreateObject("Word.Application");
             Process[] proc2 = Process.GetProcessesByName(PROC_WORD);
             m_CommonClass.GetWordOrWriterProcess(proc1, proc2);
 
@@ -81,9 +79,7 @@ namespace PyXML2Word.MsOffice
             object objFalse = (bool)true;
 
             Process[] proc1 = Process.GetProcessesByName(PROC_WORD);
-            Type objType = Type.GetTypeFromProgID("Word.Application");
-
-            wordApplication = Activator.CreateInstance(objType);
+            wordApplication = Microsoft.VisualBasic.Interaction.CreateObject("Word.Application");
             Process[] proc2 = Process.GetProcessesByName(PROC_WORD);
             m_CommonClass.GetWordOrWriterProcess(proc1, proc2);
 
