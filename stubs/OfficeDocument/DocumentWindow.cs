@@ -12,30 +12,35 @@ using System.Windows.Forms;
 
 namespace OfficeDocument
 {
+    /// <summary>The stand-in's side of one document window.</summary>
+    public class WindowProcess
+    {
+        private string file;
+        private Process process;
+
+        /// <summary>Shows the window, or brings it up to date, with title and text.</summary>
+        public void Show(string title, string text)
+        {
+            if (file == null)
+                file = Path.GetTempFileName();
+            File.WriteAllText(file + ".ny", title + "\n" + text);
+            File.Copy(file + ".ny", file, true);
+            if (process != null)
+                return;
+            process = Process.Start(new ProcessStartInfo("mono",
+                "\"" + typeof(DocumentWindow).Assembly.Location + "\" \"" + file + "\"")
+                { UseShellExecute = false, RedirectStandardOutput = true });
+            // The window has been shown when it says so.
+            process.StandardOutput.ReadLine();
+        }
+    }
+
     public class DocumentWindow : Form
     {
         private readonly string file;
         private readonly TextBox textBox = new TextBox();
         private readonly Timer timer = new Timer();
         private string read;
-        private static string shownFile;
-        private static Process process;
-
-        /// <summary>Shows the window, or brings it up to date, with title and text.</summary>
-        public static void Show(string title, string text)
-        {
-            if (shownFile == null)
-                shownFile = Path.GetTempFileName();
-            File.WriteAllText(shownFile + ".ny", title + "\n" + text);
-            File.Copy(shownFile + ".ny", shownFile, true);
-            if (process != null)
-                return;
-            process = Process.Start(new ProcessStartInfo("mono",
-                "\"" + typeof(DocumentWindow).Assembly.Location + "\" \"" + shownFile + "\"")
-                { UseShellExecute = false, RedirectStandardOutput = true });
-            // The window has been shown when it says so.
-            process.StandardOutput.ReadLine();
-        }
 
         private DocumentWindow(string file)
         {

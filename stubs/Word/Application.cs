@@ -20,6 +20,7 @@ namespace WordStandIn
     public class Application
     {
         private static int created;
+        private readonly Model.WindowProcess window = new Model.WindowProcess();
         private bool visible;
         internal Document Active;
 
@@ -62,7 +63,7 @@ namespace WordStandIn
         internal void Changed()
         {
             if (visible && Active != null)
-                Model.DocumentWindow.Show(Active.Name + " - Microsoft Word", Active.Content.View);
+                window.Show(Active.Name + " - Microsoft Word", Active.Content.View);
         }
     }
 

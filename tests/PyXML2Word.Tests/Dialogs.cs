@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,7 +14,7 @@ namespace PyXML2Word.Tests
     /// <summary>
     /// Runs a job on the test's thread and answers each form that opens meanwhile, as a user would:
     /// its text (caption, controls, the message of a message box) is kept, then the handler acts on
-    /// it, or it is closed.
+    /// it, or it is closed. The progress bar is left to the program.
     /// </summary>
     public class Dialogs
     {
@@ -21,20 +23,32 @@ namespace PyXML2Word.Tests
         public static Dialogs Run(Action job, Func<Form, bool> handler = null)
         {
             Dialogs dialogs = new Dialogs();
+            Exception failure = null;
             HashSet<Form> before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             Timer timer = new Timer { Interval = 150 };
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    if (before.Contains(form) || !form.Visible)
+                    if (before.Contains(form) || !form.Visible || form is FormProgressBar)
                         continue;
+                    before.Add(form);
                     dialogs.Seen.Add(TextOf(form));
-                    if (handler == null || !handler(form))
+                    // The answer comes from the form's message loop, so that a dialog that it
+                    // opens is answered in its turn.
+                    form.BeginInvoke((Action)delegate
                     {
-                        before.Add(form);
-                        form.Close();
-                    }
+                        try
+                        {
+                            if (handler == null || !handler(form))
+                                form.Close();
+                        }
+                        catch (Exception e)
+                        {
+                            failure = failure ?? e;
+                            form.Close();
+                        }
+                    });
                 }
             };
             timer.Start();
@@ -46,6 +60,8 @@ namespace PyXML2Word.Tests
             {
                 timer.Dispose();
             }
+            if (failure != null)
+                throw new Exception("Fel i en dialog", failure);
             return dialogs;
         }
 
@@ -63,6 +79,9 @@ namespace PyXML2Word.Tests
                         texts.Add((string)f.GetValue(control));
             foreach (Control child in control.Controls)
                 texts.Add(TextOf(child));
+            if (control is ListView)
+                foreach (ListViewItem item in ((ListView)control).Items)
+                    texts.AddRange(item.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
             return string.Join("\n", texts.Where(s => !string.IsNullOrEmpty(s)));
         }
 
@@ -82,6 +101,18 @@ namespace PyXML2Word.Tests
         public static void Click(Form form, string buttonText)
         {
             ((Button)Find(form, buttonText)).PerformClick();
+        }
+
+        /// <summary>A file of example/, the README's example input.</summary>
+        public static string Example(string name)
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Dialogs).Assembly.Location), "../../../../../example", name));
+        }
+
+        /// <summary>Closes the office program's windows whose titles match, as their user would.</summary>
+        public static void CloseWindows(string title)
+        {
+            Process.Start(new ProcessStartInfo("xdotool", "search --name \"" + title + "\" windowkill %@") { UseShellExecute = false }).WaitForExit();
         }
     }
 }
