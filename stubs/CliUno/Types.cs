@@ -1,7 +1,7 @@
 /*
  * Stand-in for the CLI UNO bridge (cli_basetypes, cli_uretypes, cli_oootypes, cli_cppuhelper),
  * which no package registry serves: the types and members that OpenOfficeWriter.cs names, and no
- * others.
+ * others. Writer.cs behind them is a plain stand-in of Writer.
  */
 using System;
 
@@ -313,10 +313,10 @@ namespace uno.util
 {
     public static class Bootstrap
     {
-        /// <summary>Starts the office program and connects to it.</summary>
+        /// <summary>Starts the office program (here its stand-in, Writer.cs) and connects to it.</summary>
         public static unoidl.com.sun.star.uno.XComponentContext bootstrap()
         {
-            throw new NotSupportedException("OpenOffice/LibreOffice Writer finns inte på den här datorn.");
+            return new CliUno.Context();
         }
     }
 }
