@@ -8,27 +8,10 @@ using Xunit;
 namespace PyXML2Word.Tests
 {
     /// <summary>Jobs 3, 5 and 8 with MS Word (its stand-in), and the rules of Word.cs they rest on.</summary>
-    public class WordTests : IDisposable
+    public class WordTests : OfficeTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "pyxml2word-" + Guid.NewGuid());
-
-        public void Dispose()
+        public WordTests() : base(" - Microsoft Word$")
         {
-            Dialogs.CloseWindows(" - Microsoft Word$");
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
-        }
-
-        internal static CommonClass Start(params string[] args)
-        {
-            CommonClass p = new CommonClass();
-            Assert.True(p.DoInitialStuffAndThenContinue(args));
-            return p;
-        }
-
-        internal static string View(string document)
-        {
-            return OfficeDocument.Document.Load(document).View.Replace("\r\n", "\n");
         }
 
         /// <summary>The title of Word's window that matches pattern, once it does (a window takes a moment).</summary>

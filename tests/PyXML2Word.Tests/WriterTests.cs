@@ -6,22 +6,17 @@ using Xunit;
 namespace PyXML2Word.Tests
 {
     /// <summary>Jobs 4 and 6 with OpenOffice/LibreOffice Writer (its stand-in), and the rules of OpenOfficeWriter.cs they rest on.</summary>
-    public class WriterTests : IDisposable
+    public class WriterTests : OfficeTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "pyxml2word-" + Guid.NewGuid());
-
-        public void Dispose()
+        public WriterTests() : base(" - LibreOffice Writer$")
         {
-            Dialogs.CloseWindows(" - LibreOffice Writer$");
-            if (Directory.Exists(folder))
-                Directory.Delete(folder, true);
         }
 
         [Fact]
         public void FillSavesTheExampleAsMsWord97()
         {
             string document = Path.Combine(folder, "dokument", "offert.docx");
-            CommonClass p = WordTests.Start(Dialogs.Example("offert.xml"), Dialogs.Example("mall.ott"), document, "-", "O", Dialogs.Example("bilder") + "/");
+            CommonClass p = Start(Dialogs.Example("offert.xml"), Dialogs.Example("mall.ott"), document, "-", "O", Dialogs.Example("bilder") + "/");
             Dialogs d = Dialogs.Run(p.StartUpSession);
 
             Assert.Empty(d.Seen);
@@ -40,7 +35,7 @@ namespace PyXML2Word.Tests
                 "|  | Fri frakt över 2 000 kr |  |  |\n" +
                 "Summa: 2 026,00 kr\n" +
                 "Betalningsvillkor: 30 dagar netto\n\n" +
-                "Tack för förfrågan!", WordTests.View(Path.ChangeExtension(document, ".doc")));
+                "Tack för förfrågan!", View(Path.ChangeExtension(document, ".doc")));
         }
 
         [Fact]
@@ -51,17 +46,17 @@ namespace PyXML2Word.Tests
             File.WriteAllText(template, "<document><header/><table><row><cell><field name=\"PYOF_ARTRAD_201_1\"/></cell><cell>Rubrik</cell></row>" +
                 "<row><cell/><cell><field name=\"PYOF_ARTRAD_200_1\"/></cell></row><row><cell><field name=\"PYOF_TEXT_300_1\"/></cell><cell/></row></table>" +
                 "<table><row><cell><field name=\"PYOF_ARTRAD_202_1\"/></cell><cell>[D100][D202]</cell></row></table><footer/></document>");
-            Dialogs d = Dialogs.Run(WordTests.Start(Dialogs.Example("offert.xml"), template, document, "-", "O").StartUpSession);
+            Dialogs d = Dialogs.Run(Start(Dialogs.Example("offert.xml"), template, document, "-", "O").StartUpSession);
 
             Assert.Empty(d.Seen);
             Assert.Equal("\n\n| {PYOF_ARTRAD_201_1} | Rubrik |\n|  | 10-200 |\n| Leverans vecka 3 |  |\n|  | 10-310 |\n|  | 22-015 |\n" +
-                "| Fri frakt över 2 000 kr |  |\n| {PYOF_ARTRAD_202_1} | 1089 |\n\n", WordTests.View(document));
+                "| Fri frakt över 2 000 kr |  |\n| {PYOF_ARTRAD_202_1} | 1089 |\n\n", View(document));
         }
 
         [Fact]
         public void EditTemplateBehindTheToolbar()
         {
-            CommonClass p = WordTests.Start(Dialogs.Example("offert.xml"), Dialogs.Example("mall.ott"), "-", "EDIT", "O");
+            CommonClass p = Start(Dialogs.Example("offert.xml"), Dialogs.Example("mall.ott"), "-", "EDIT", "O");
             bool[] names = null;
             Dialogs d = Dialogs.Run(p.StartUpSession, form =>
             {
