@@ -153,11 +153,7 @@ namespace unoidl.com.sun.star.text
 
     public enum TextContentAnchorType
     {
-        AT_PARAGRAPH,
-        AS_CHARACTER,
-        AT_PAGE,
-        AT_FRAME,
-        AT_CHARACTER
+        AS_CHARACTER
     }
 
     public interface XTextRange

@@ -223,6 +223,7 @@ namespace WordStandIn
         private readonly Model.Line line;
         private readonly Model.Field field;
         private readonly int storyType;
+        private int position;
 
         /// <summary>
         /// A field's range (field set), a cell's (line set), a story's (storyType set) or the
@@ -261,9 +262,15 @@ namespace WordStandIn
             }
             set
             {
-                if (field != null)
-                    field.Text = value ?? "";
-                else if (line != null)
+                if (field != null && line.Inlines.Contains(field))
+                {
+                    // As in Word, the text replaces the whole form field.
+                    position = line.Inlines.IndexOf(field);
+                    line.Inlines.RemoveAt(position);
+                    if (!string.IsNullOrEmpty(value))
+                        line.Inlines.Insert(position, new Model.Run { Text = value });
+                }
+                else if (field == null && line != null)
                     line.Text = value;
                 Changed();
             }
@@ -290,12 +297,12 @@ namespace WordStandIn
             get { return new InlineShapes(this); }
         }
 
-        /// <summary>A picture after the field, or at the end of the cell.</summary>
+        /// <summary>A picture after the field or where its text replaced it, or at the end of the cell.</summary>
         internal void AddPicture(string fileName)
         {
             Model.Picture picture = new Model.Picture { Source = fileName };
             if (field != null)
-                line.Inlines.Insert(line.Inlines.IndexOf(field) + 1, picture);
+                line.Inlines.Insert(line.Inlines.Contains(field) ? line.Inlines.IndexOf(field) + 1 : position, picture);
             else
                 line.Inlines.Add(picture);
             Changed();

@@ -35,7 +35,7 @@ namespace PyXML2Word.Tests
 
         internal const string FilledExample =
             "Offert 1089 den 2026-12-18\n\n" +
-            "{PYOF_HUVUD_104_1}[bild: logo.png]\n" +
+            "[bild: logo.png]\n" +
             "Kund: Byggmästarna i Umeå AB\n" +
             "| Vår referens | Anna Berg |\n" +
             "Offerten gäller till och med 2027-01-31.\n" +
@@ -57,7 +57,8 @@ namespace PyXML2Word.Tests
 
             Assert.Empty(d.Seen);
             Assert.Equal(FilledExample, View(document));
-            Assert.Contains("<picture src=\"" + Dialogs.Example("bilder") + "/logo.png\" />", File.ReadAllText(document));
+            Assert.Contains("<p><picture src=\"" + Dialogs.Example("bilder") + "/logo.png\" /></p>", File.ReadAllText(document));
+            Assert.DoesNotContain("<field", File.ReadAllText(document));
             Assert.NotNull(WordWindow("^offert.doc - Microsoft Word$"));
 
             Dialogs.CloseWindows(" - Microsoft Word$");
