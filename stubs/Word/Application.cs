@@ -297,12 +297,12 @@ namespace WordStandIn
             get { return new InlineShapes(this); }
         }
 
-        /// <summary>A picture after the field or where its text replaced it, or at the end of the cell.</summary>
+        /// <summary>A picture where the field stood once its text replaced it, or at the end of the cell.</summary>
         internal void AddPicture(string fileName)
         {
             Model.Picture picture = new Model.Picture { Source = fileName };
             if (field != null)
-                line.Inlines.Insert(line.Inlines.Contains(field) ? line.Inlines.IndexOf(field) + 1 : position, picture);
+                line.Inlines.Insert(position, picture);
             else
                 line.Inlines.Add(picture);
             Changed();
