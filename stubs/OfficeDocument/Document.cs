@@ -3,9 +3,10 @@
  *   <document><header>Offert [D100]</header>
  *     <p>Kund: <field name="PYOF_HUVUD_101_1">text</field> <picture src="logo.png"/></p>
  *     <table><row><cell>Artikel</cell></row></table>
- *     <footer>...</footer></document>
- * The header, the footer, each paragraph and each cell hold a line of text runs, fields and
- * pictures; the body holds paragraphs and tables.
+ *     <footer>...<textbox>[D401]</textbox></footer></document>
+ * The header, the footer, each paragraph and each cell hold a line of text runs, fields,
+ * pictures and text boxes, a text box holding a line of its own; the body holds paragraphs and
+ * tables.
  */
 using System;
 using System.Collections.Generic;
@@ -36,7 +37,13 @@ namespace OfficeDocument
         public string Source;
     }
 
-    /// <summary>A header, footer, paragraph or cell: a line of inlines.</summary>
+    /// <summary>A text box, whose text is not part of the line that holds it.</summary>
+    public class Frame : Inline
+    {
+        public Line Content;
+    }
+
+    /// <summary>A header, footer, paragraph, cell or text box: a line of inlines.</summary>
     public class Line
     {
         public List<Inline> Inlines = new List<Inline>();
@@ -70,6 +77,7 @@ namespace OfficeDocument
             {
                 return string.Concat(Inlines.Select(i => i is Run ? ((Run)i).Text
                     : i is Field ? (((Field)i).Text == "" ? "{" + ((Field)i).Name + "}" : ((Field)i).Text)
+                    : i is Frame ? "[textruta: " + ((Frame)i).Content.View + "]"
                     : "[bild: " + Path.GetFileName(((Picture)i).Source) + "]"));
             }
         }
@@ -164,6 +172,8 @@ namespace OfficeDocument
                     line.Inlines.Add(new Field { Name = (string)e.Attribute("name"), Text = e.Value });
                 else if (e != null && e.Name == "picture")
                     line.Inlines.Add(new Picture { Source = (string)e.Attribute("src") });
+                else if (e != null && e.Name == "textbox")
+                    line.Inlines.Add(new Frame { Content = ReadLine(e) });
             }
             return line;
         }
@@ -189,6 +199,7 @@ namespace OfficeDocument
         {
             return new XElement(name, line.Inlines.Select(i => i is Run ? new XText(((Run)i).Text)
                 : i is Field ? new XElement("field", new XAttribute("name", ((Field)i).Name), ((Field)i).Text)
+                : i is Frame ? WriteLine("textbox", ((Frame)i).Content)
                 : (object)new XElement("picture", new XAttribute("src", ((Picture)i).Source))));
         }
 

@@ -322,6 +322,65 @@ namespace WordStandIn
         {
             get { return null; }
         }
+
+        /// <summary>The text boxes in the range's lines.</summary>
+        public ShapeRange ShapeRange
+        {
+            get { return new ShapeRange(document, Lines.SelectMany(l => l.Inlines.OfType<Model.Frame>()).ToList()); }
+        }
+    }
+
+    public class ShapeRange
+    {
+        private readonly Document document;
+        private readonly List<Model.Frame> boxes;
+
+        internal ShapeRange(Document document, List<Model.Frame> boxes)
+        {
+            this.document = document;
+            this.boxes = boxes;
+        }
+
+        public int Count
+        {
+            get { return boxes.Count; }
+        }
+
+        public Shape Item(object Index)
+        {
+            return new Shape { TextFrame = new TextFrame(document, boxes[Convert.ToInt32(Index) - 1]) };
+        }
+    }
+
+    public class Shape
+    {
+        public TextFrame TextFrame { get; internal set; }
+    }
+
+    public class TextFrame
+    {
+        private const int msoTrue = -1;
+        private const int msoFalse = 0;
+        private const int wdTextFrameStory = 5;
+        private readonly Document document;
+        private readonly Model.Frame box;
+
+        internal TextFrame(Document document, Model.Frame box)
+        {
+            this.document = document;
+            this.box = box;
+        }
+
+        /// <summary>An MsoTriState, as in Word: msoTrue (-1) when the text box holds text.</summary>
+        public int HasText
+        {
+            get { return box.Content.Text != "" ? msoTrue : msoFalse; }
+        }
+
+        public Range TextRange
+        {
+            get { return new Range(document, box.Content, null, wdTextFrameStory); }
+        }
     }
 
     public class InlineShapes
