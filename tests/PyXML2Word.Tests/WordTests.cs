@@ -72,14 +72,14 @@ namespace PyXML2Word.Tests
             Directory.CreateDirectory(folder);
             string[] templates =
             {
-                "<document><header>[D100] [d102]</header><p><field name=\"PYOF_HUVUD_101_1\"/>;<field name=\"PYOF_FOT_401_2\"/>;" +
+                "<document><header>[D100] [d102]<textbox>[D101][D12345]</textbox></header><p><field name=\"PYOF_HUVUD_101_1\"/>;<field name=\"PYOF_FOT_401_2\"/>;" +
                     "<field name=\"XYOF_HUVUD_101_1\"/>;<field name=\"PYOF_HUVUD_X_1\"/>;<field name=\"PYOF_HUVUD_999_1\">kvar</field></p>" +
                     "<footer>[D401][D12345]</footer></document>",
                 "<document><p>[D103]</p><table><row><cell><field name=\"PYOF_FOT_400_1\"/></cell><cell>[D100]</cell></row></table><footer/></document>"
             };
             string[] filled =
             {
-                "1089 2026-12-18\n\nByggmästarna i Umeå AB;30 dagar netto;{XYOF_HUVUD_101_1};{PYOF_HUVUD_X_1};kvar\n\n30 dagar netto",
+                "1089 2026-12-18[textruta: Byggmästarna i Umeå AB]\n\nByggmästarna i Umeå AB;30 dagar netto;{XYOF_HUVUD_101_1};{PYOF_HUVUD_X_1};kvar\n\n30 dagar netto",
                 "\n\nAnna Berg\n| 2 026,00 | 1089 |\n\n"
             };
             for (int i = 0; i < templates.Length; i++)

@@ -646,11 +646,11 @@ namespace PyXML2Word.MsOffice
 
                             object TextFrame = GetWordProperty("TextFrame", shape);
                             int hasText = (int)GetWordProperty("HasText", TextFrame);
-                            if (hasText > 0)
+                            if (hasText != 0)
                             {
                                 object TextRange = GetWordProperty("TextRange", TextFrame);
 
-                                object find = GetWordProperty("Find", currStoryRange);
+                                object find = GetWordProperty("Find", TextRange);
                                 FindAndReplaceInRange(dnrs, find, TextRange);
                             }
                         }
