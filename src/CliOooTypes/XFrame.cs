@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 namespace CliOooTypes {
-    [ComImport,Guid("81C5FE01-027C-3E1C-98D5-DA9C9862AA21"),InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport,Guid("319F40A4-51A2-33A0-ACA1-5AA902B7930E"),InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     interface XFrame {
         // Activate
         void Activate();
