@@ -522,9 +522,10 @@ namespace PyXML2Word
 
 		public bool LoadXMLFromFile()
 		{
+			XmlTextReader textReader = null;
 			try
 			{
-				XmlTextReader textReader = new XmlTextReader(programInputArgs.gsXMLFileName);
+				textReader = new XmlTextReader(programInputArgs.gsXMLFileName);
 				textReader.XmlResolver = null;
 				myRows = new artRowsType();
 				artRowCount = 0;
@@ -712,6 +713,11 @@ namespace PyXML2Word
 			{
 				ShowExceptionBox(e, "Fel vid inläsning av XML. Kontrollera sökvägen som skickats in. (052)", true);
 				return false;
+			}
+			finally
+			{
+				if (textReader != null)
+					textReader.Close();
 			}
 			return true;
 		}

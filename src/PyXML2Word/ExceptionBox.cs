@@ -177,8 +177,6 @@ namespace PyXML2Word
             // Passing true asks for file and line info; without debug symbols the file name prints
             // empty and the line number as 0, giving lines such as Main (:0).
             StackTrace stackTrace = new StackTrace(ex, true);
-            // The inner exception is appended only inside this branch, so it is left out when the
-            // outer exception has no stack frames.
             if (stackTrace.FrameCount > 0)
             {
                 StackFrame[] frames = stackTrace.GetFrames();
@@ -191,11 +189,11 @@ namespace PyXML2Word
                         frame.GetMethod()?.Name,
                         fileName, frame.GetFileLineNumber());
                 }
-
-                // If available, get the inner exception
-                if (ex.InnerException != null)
-                    description += "\nInre undantag:\n" + GetDescription(ex.InnerException);
             }
+
+            // If available, get the inner exception
+            if (ex.InnerException != null)
+                description += "\nInre undantag:\n" + GetDescription(ex.InnerException);
             
             return description;
         }
@@ -205,9 +203,9 @@ namespace PyXML2Word
         /// </summary>
         public static void Show(Exception ex,string extraInfo, CommonClass.ProgramInputArgs PC1)
         {
-            ExceptionBox dialog = new ExceptionBox(ex, extraInfo, PC1);
             // ShowDialog blocks the caller until the user presses OK or closes the window.
-            dialog.ShowDialog();
+            using (ExceptionBox dialog = new ExceptionBox(ex, extraInfo, PC1))
+                dialog.ShowDialog();
         }
         private void OKButton_Click(object sender, EventArgs e)
         {

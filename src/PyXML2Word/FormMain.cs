@@ -497,12 +497,13 @@ namespace PyXML2Word
 		/// </summary>
 		public int LoadXMLFromFile(string sFileName)
 		{
+			XmlTextReader xReader = null;
 			try
 			{
 				// Processes pending window messages before the blocking read starts.
 				Application.DoEvents();
 
-				XmlTextReader xReader = new XmlTextReader(pCl.gsXMLFileName);
+				xReader = new XmlTextReader(pCl.gsXMLFileName);
 				// A null resolver keeps the reader from fetching external DTDs or entities.
 				xReader.XmlResolver = null;
 
@@ -786,6 +787,11 @@ namespace PyXML2Word
 				// On any failure the message is shown and whatever was loaded up to that point is
 				// kept.
 				MessageBox.Show("Fel vid inläsning av XML. Kontrollera sökvägen som skickats in.");
+			}
+			finally
+			{
+				if (xReader != null)
+					xReader.Close();
 			}
 			return 1;
 		}

@@ -12,10 +12,8 @@ namespace PyXML2Word
                 return;
             try
             {
-                StreamWriter w;
-                w = File.AppendText(CommonClass.appPath + "pyxml2wd.log");
-                w.WriteLine(DateTime.Now + " " + msg);
-                w.Close();
+                using (StreamWriter w = File.AppendText(CommonClass.appPath + "pyxml2wd.log"))
+                    w.WriteLine(DateTime.Now + " " + msg);
             }
             catch
             {
@@ -31,12 +29,21 @@ namespace PyXML2Word
 			string sSource = "PyXML2Word";
 			string sLog = "Application";
 
-			if (!EventLog.SourceExists(sSource))
-				EventLog.CreateEventSource(sSource, sLog);
+			try
+			{
+				if (!EventLog.SourceExists(sSource))
+					EventLog.CreateEventSource(sSource, sLog);
 
-			EventLog ELog = new EventLog("Application");
-			ELog.Source = sSource;
-			ELog.WriteEntry(message, EventLogEntryType.Information);
+				using (EventLog ELog = new EventLog("Application"))
+				{
+					ELog.Source = sSource;
+					ELog.WriteEntry(message, EventLogEntryType.Information);
+				}
+			}
+			catch (System.Security.SecurityException)
+			{
+				// Utan rätt att läsa eller registrera källan skrivs inget i loggen
+			}
 		}
 	}
 }

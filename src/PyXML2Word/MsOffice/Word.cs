@@ -57,7 +57,7 @@ namespace PyXML2Word.MsOffice
             object documents = GetWordProperty("Documents", wordApplication);
             documents.GetType().InvokeMember("Open",
                 BindingFlags.InvokeMethod, null,
-                documents, new object[1] { m_CommonClass.programInputArgs.gsWordTemplateName });
+                documents, new object[1] { filePath });
             document = GetWordProperty("ActiveDocument", wordApplication);
             formFields = GetWordProperty("Formfields", document);
             object retval = GetWordProperty("Name", document);
@@ -804,6 +804,7 @@ namespace PyXML2Word.MsOffice
                     m_CommonClass.ShowErrorBox("För att kunna öppna/skriva ODF Textdokument behöver du installera\n'Sun ODF Plugin for Microsoft Office'.\nLadda ner från http://www.sun.com/software/star/odf_plugin/index.jsp .");
                     return false;
                 }
+                rkey.Close();
             }
             return true;
         }

@@ -75,10 +75,11 @@ namespace PyXML2Word.OpenOffice
         {
             target = "";
             value = null;
+            RegistryKey registryKey = null;
             try
             {
                 string target1 = "HKCU";
-                RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(key);
+                registryKey = Registry.CurrentUser.OpenSubKey(key);
                 if (registryKey == null)
                 {
                     registryKey = Registry.LocalMachine.OpenSubKey(key);
@@ -110,7 +111,12 @@ namespace PyXML2Word.OpenOffice
             }
             catch
             {
-                return true;
+                return false;
+            }
+            finally
+            {
+                if (registryKey != null)
+                    registryKey.Close();
             }
         }
 
@@ -664,8 +670,9 @@ namespace PyXML2Word.OpenOffice
             xTextContentProps.setPropertyValue("GraphicURL", new Any(externalGraphicURL));
 
             var bitmap = System.Drawing.Image.FromFile(imagePath);
-            var height = Convert.ToInt32(Math.Round((bitmap.Height * mmPerPixelXt100), MidpointRounding.AwayFromZero));
-            var width = Convert.ToInt32(Math.Round((bitmap.Width * mmPerPixelYt100), MidpointRounding.AwayFromZero));
+            var height = Convert.ToInt32(Math.Round((bitmap.Height * mmPerPixelYt100), MidpointRounding.AwayFromZero));
+            var width = Convert.ToInt32(Math.Round((bitmap.Width * mmPerPixelXt100), MidpointRounding.AwayFromZero));
+            bitmap.Dispose();
             unoidl.com.sun.star.awt.Size size = new unoidl.com.sun.star.awt.Size(width, height);
 
             xTextContentProps.setPropertyValue("Size", new Any(typeof(unoidl.com.sun.star.awt.Size), size));
