@@ -852,10 +852,8 @@ namespace PyXML2Word
 
 		public void log(string text)
 		{
-			StreamWriter w;
-			w = File.AppendText("pyxml.txt");
-			w.WriteLine(DateTime.Now + " " + text);
-			w.Close();
+			using (StreamWriter w = File.AppendText("pyxml.txt"))
+				w.WriteLine(DateTime.Now + " " + text);
 		}
 
 		public void DoEvents()

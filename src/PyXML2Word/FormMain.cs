@@ -406,9 +406,8 @@ namespace PyXML2Word
 		// Delvariabel som pekar ut logg
 		//
 
-		StreamWriter sw = File.AppendText("pyxml.txt");
-		sw.WriteLine(DateTime.Now + " " + text);
-		sw.Close();
+		using (StreamWriter sw = File.AppendText("pyxml.txt"))
+			sw.WriteLine(DateTime.Now + " " + text);
 		}
 		#endregion
 

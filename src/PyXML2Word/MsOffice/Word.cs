@@ -113,8 +113,10 @@ namespace PyXML2Word.MsOffice
                 Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("word.application");
                 if (rkey != null)
                 {
-                    rkey = rkey.OpenSubKey("CurVer");
-                    wordVersion = (string)rkey.GetValue("");
+                    Microsoft.Win32.RegistryKey curVer = rkey.OpenSubKey("CurVer");
+                    rkey.Close();
+                    wordVersion = (string)curVer.GetValue("");
+                    curVer.Close();
 
                 }
             }
