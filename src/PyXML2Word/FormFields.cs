@@ -17,8 +17,8 @@ namespace PyXML2Word
 {
     public class FormFields : Form
     {
-        private Button button1;
-        private Button button2;
+        private Button btnInsert;
+        private Button btnClose;
         private TabPage tabFoot;
         private TabPage tabHead;
         private ListView listHead;
@@ -30,7 +30,7 @@ namespace PyXML2Word
         private ListView listText;
         /// <summary>
         /// Shared application object that supplies the field lists and performs the insertion; it
-        /// is set once by the constructor and must be present before Load runs, since Form2_Load
+        /// is set once by the constructor and must be present before Load runs, since FormFields_Load
         /// reads it.
         /// </summary>
         private CommonClass m_CommonClass;
@@ -48,8 +48,8 @@ namespace PyXML2Word
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormFields));
-            this.button1 = new System.Windows.Forms.Button();
-            this.button2 = new System.Windows.Forms.Button();
+            this.btnInsert = new System.Windows.Forms.Button();
+            this.btnClose = new System.Windows.Forms.Button();
             this.tabFoot = new System.Windows.Forms.TabPage();
             this.listFoot = new System.Windows.Forms.ListView();
             this.tabHead = new System.Windows.Forms.TabPage();
@@ -66,25 +66,25 @@ namespace PyXML2Word
             this.tabText.SuspendLayout();
             this.SuspendLayout();
             //
-            // button1
+            // btnInsert
             //
-            this.button1.Location = new System.Drawing.Point(164, 351);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Infoga";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(button1_Click);
+            this.btnInsert.Location = new System.Drawing.Point(164, 351);
+            this.btnInsert.Name = "btnInsert";
+            this.btnInsert.Size = new System.Drawing.Size(75, 23);
+            this.btnInsert.TabIndex = 1;
+            this.btnInsert.Text = "Infoga";
+            this.btnInsert.UseVisualStyleBackColor = true;
+            this.btnInsert.Click += new EventHandler(btnInsert_Click);
             //
-            // button2
+            // btnClose
             //
-            this.button2.Location = new System.Drawing.Point(245, 351);
-            this.button2.Name = "button2";
-            this.button2.Size = new System.Drawing.Size(75, 23);
-            this.button2.TabIndex = 2;
-            this.button2.Text = "Stäng";
-            this.button2.UseVisualStyleBackColor = true;
-            this.button2.Click += new EventHandler(button2_Click);
+            this.btnClose.Location = new System.Drawing.Point(245, 351);
+            this.btnClose.Name = "btnClose";
+            this.btnClose.Size = new System.Drawing.Size(75, 23);
+            this.btnClose.TabIndex = 2;
+            this.btnClose.Text = "Stäng";
+            this.btnClose.UseVisualStyleBackColor = true;
+            this.btnClose.Click += new EventHandler(btnClose_Click);
             //
             // tabFoot
             //
@@ -194,14 +194,14 @@ namespace PyXML2Word
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.ClientSize = new System.Drawing.Size(331, 378);
             this.Controls.Add(this.tabControl1);
-            this.Controls.Add(this.button2);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btnClose);
+            this.Controls.Add(this.btnInsert);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "FormFields";
             this.Text = " Pyramid - Infoga fält ";
             this.TopMost = true;
-            this.Load += new EventHandler(Form2_Load);
+            this.Load += new EventHandler(FormFields_Load);
             this.tabFoot.ResumeLayout(false);
             this.tabHead.ResumeLayout(false);
             this.tabControl1.ResumeLayout(false);
@@ -227,7 +227,7 @@ namespace PyXML2Word
         /// than the string order 10, 100, 2. The copy into int[] requires the collection keys to be
         /// ints.
         /// </summary>
-        private void Form2_Load(object sender, EventArgs e)
+        private void FormFields_Load(object sender, EventArgs e)
         {
             System.Windows.Forms.ColumnHeader colH1 = new ColumnHeader();
             System.Windows.Forms.ColumnHeader colH2 = new ColumnHeader();
@@ -250,7 +250,7 @@ namespace PyXML2Word
             for (int i = 0; i < headKeys.Length; i++)
             {
                 item = listHead.Items.Add(headKeys[i].ToString());
-                // The number goes in the first column and the name in the second; button1_Click
+                // The number goes in the first column and the name in the second; btnInsert_Click
                 // later reads the first column's Text as the data number.
                 CommonClass.dnrType dnrOut = (CommonClass.dnrType)m_CommonClass.headDnrs[headKeys[i]];
                 item.SubItems.Add(dnrOut.name);
@@ -313,15 +313,15 @@ namespace PyXML2Word
         }
 
         /// <summary>
-        /// Routes a double-click down the same path as the Insert button; button1_Click ignores the
+        /// Routes a double-click down the same path as the Insert button; btnInsert_Click ignores the
         /// sender and works from the selected tab and that list's selection.
         /// </summary>
         private void fieldsListControl_DoubleClick(object sender, EventArgs e)
         {
-            this.button1_Click(sender, e);
+            this.btnInsert_Click(sender, e);
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnClose_Click(object sender, EventArgs e)
         {
             this.Close();
         }
@@ -336,7 +336,7 @@ namespace PyXML2Word
         /// SelectedItems[0] throws and the empty catch swallows it. sUse then stays empty and
         /// nothing is inserted.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void btnInsert_Click(object sender, EventArgs e)
         {
             string sUse = "";
             string sDesc = "";

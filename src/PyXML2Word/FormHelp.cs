@@ -12,7 +12,7 @@ namespace PyXML2Word
     public class FormHelp : Form
     {
         private RichTextBox richTextBox1;
-        private Button button1;
+        private Button btnOk;
         private System.ComponentModel.IContainer components = null;
 
         protected override void Dispose(bool disposing)
@@ -28,7 +28,7 @@ namespace PyXML2Word
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormHelp));
             this.richTextBox1 = new System.Windows.Forms.RichTextBox();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btnOk = new System.Windows.Forms.Button();
             this.SuspendLayout();
             //
             // richTextBox1
@@ -41,15 +41,15 @@ namespace PyXML2Word
             this.richTextBox1.TabIndex = 0;
             this.richTextBox1.Text = "";
             //
-            // button1
+            // btnOk
             //
-            this.button1.Location = new System.Drawing.Point(424, 428);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Ok";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new EventHandler(button1_Click);
+            this.btnOk.Location = new System.Drawing.Point(424, 428);
+            this.btnOk.Name = "btnOk";
+            this.btnOk.Size = new System.Drawing.Size(75, 23);
+            this.btnOk.TabIndex = 1;
+            this.btnOk.Text = "Ok";
+            this.btnOk.UseVisualStyleBackColor = true;
+            this.btnOk.Click += new EventHandler(btnOk_Click);
             //
             // FormHelp
             //
@@ -57,7 +57,7 @@ namespace PyXML2Word
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("$this.BackgroundImage")));
             this.ClientSize = new System.Drawing.Size(511, 460);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btnOk);
             this.Controls.Add(this.richTextBox1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.Fixed3D;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -65,7 +65,7 @@ namespace PyXML2Word
             this.MinimizeBox = false;
             this.Name = "FormHelp";
             this.Text = "Pyramid - Hjälp";
-            this.Load += new EventHandler(Form5_Load);
+            this.Load += new EventHandler(FormHelp_Load);
             this.ResumeLayout(false);
         }
 
@@ -74,7 +74,7 @@ namespace PyXML2Word
             InitializeComponent();
         }
 
-        private void Form5_Load(object sender, EventArgs e)
+        private void FormHelp_Load(object sender, EventArgs e)
         {
             
             try
@@ -88,7 +88,7 @@ namespace PyXML2Word
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnOk_Click(object sender, EventArgs e)
         {
             this.Close();
         }

@@ -37,7 +37,7 @@ namespace PyXML2Word
 			InitializeComponent();
 
 			// pCl is created before the try, so it exists even when args is null or short, and
-			// Form1_Shown can test its fields.
+			// FormMain_Shown can test its fields.
 			pCl = new pathClass();
 			try
 			{
@@ -66,7 +66,7 @@ namespace PyXML2Word
 		public class pathClass
 		{
 			/// <summary>
-			/// Form1_Shown sets this back to false when OpenTemplate fails, and that makes the form
+			/// FormMain_Shown sets this back to false when OpenTemplate fails, and that makes the form
 			/// close instead of showing the toolbar.
 			/// </summary>
 			public bool gbEditTemplate;
@@ -182,7 +182,7 @@ namespace PyXML2Word
 		private System.Windows.Forms.Button btnDelete;
 		private System.Windows.Forms.Button btnHelp;
 		/// <summary>
-		/// Ticks every 500 ms, once Form1_Shown has enabled it.
+		/// Ticks every 500 ms, once FormMain_Shown has enabled it.
 		/// </summary>
 		private System.Windows.Forms.Timer timer1;
 
@@ -215,7 +215,7 @@ namespace PyXML2Word
 		private int 				artRowCount;
 
 		/// <summary>
-		/// Each Bitmap is read from a resource embedded under Form1's namespace. For each button,
+		/// Each Bitmap is read from a resource embedded under FormMain's namespace. For each button,
 		/// _1 is the normal image and _2 the one shown while the pointer is over it.
 		/// </summary>
 		private Bitmap bmp1_1 = new Bitmap(typeof(FormMain), "xmlbutton1_1.bmp");
@@ -280,7 +280,7 @@ namespace PyXML2Word
             this.btnField.UseVisualStyleBackColor = false;
             this.btnField.Enter += new System.EventHandler(this.btnField_Enter);
             this.btnField.MouseLeave += new System.EventHandler(this.btnField_MouseLeave);
-            this.btnField.Click += new System.EventHandler(this.button1_Click_2);
+            this.btnField.Click += new System.EventHandler(this.btnField_Click);
             this.btnField.MouseEnter += new System.EventHandler(this.btnField_MouseEnter);
 			// 
 			// btnQuit
@@ -300,7 +300,7 @@ namespace PyXML2Word
             this.btnQuit.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnQuit.UseVisualStyleBackColor = false;
             this.btnQuit.MouseLeave += new System.EventHandler(this.btnQuit_MouseLeave);
-            this.btnQuit.Click += new System.EventHandler(this.button2_Click_1);
+            this.btnQuit.Click += new System.EventHandler(this.btnQuit_Click);
             this.btnQuit.MouseEnter += new System.EventHandler(this.btnQuit_MouseEnter);
 			// 
 			// btnDelete
@@ -320,7 +320,7 @@ namespace PyXML2Word
             this.btnDelete.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnDelete.UseVisualStyleBackColor = false;
             this.btnDelete.MouseLeave += new System.EventHandler(this.btnDelete_MouseLeave);
-            this.btnDelete.Click += new System.EventHandler(this.button3_Click_1);
+            this.btnDelete.Click += new System.EventHandler(this.btnDelete_Click);
             this.btnDelete.MouseEnter += new System.EventHandler(this.btnDelete_MouseEnter);
 			// 
 			// btnHelp
@@ -340,7 +340,7 @@ namespace PyXML2Word
             this.btnHelp.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnHelp.UseVisualStyleBackColor = false;
             this.btnHelp.MouseLeave += new System.EventHandler(this.btnHelp_MouseLeave);
-            this.btnHelp.Click += new System.EventHandler(this.button4_Click);
+            this.btnHelp.Click += new System.EventHandler(this.btnHelp_Click);
             this.btnHelp.MouseEnter += new System.EventHandler(this.btnHelp_MouseEnter);
 			// 
 			// timer1
@@ -348,7 +348,7 @@ namespace PyXML2Word
 			this.timer1.Interval = 500;
 			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
 			// 
-			// Form1
+			// FormMain
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
@@ -364,13 +364,13 @@ namespace PyXML2Word
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
-			this.Name = "Form1";
+			this.Name = "FormMain";
 			this.Text = " Pyramid - Mall";
 			this.TopMost = true;
-			this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form1_Paint);
-			this.Shown += new System.EventHandler(this.Form1_Shown);
-			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.Form1_MouseDown);
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.FormMain_Paint);
+			this.Shown += new System.EventHandler(this.FormMain_Shown);
+			this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.FormMain_MouseDown);
+			this.Load += new System.EventHandler(this.FormMain_Load);
 			this.ResumeLayout(false);
 
 		}
@@ -415,7 +415,7 @@ namespace PyXML2Word
 
 		/// <summary>
 		/// Types the text at the current Word selection. wordSelection is set only by CopyXML2Word
-		/// and button3_Click_1, so this needs one of them to have run first.
+		/// and btnDelete_Click, so this needs one of them to have run first.
 		/// </summary>
 		public void WriteInWord(string sText)
 		{			
@@ -1313,7 +1313,7 @@ namespace PyXML2Word
 		/// </summary>
 		public static string WordDlgCaption;
 		/// <summary>
-		/// Set by OpenTemplate or CopyXML2Word; button3_Click_1 needs it to fetch the selection.
+		/// Set by OpenTemplate or CopyXML2Word; btnDelete_Click needs it to fetch the selection.
 		/// </summary>
 		private System.Type wordType;
 		#endregion
@@ -1344,7 +1344,7 @@ namespace PyXML2Word
 		}
 		#endregion
 
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void FormMain_Load(object sender, System.EventArgs e)
 		{
 
 		}
@@ -1355,7 +1355,7 @@ namespace PyXML2Word
 		/*
 		 * Användaren stänger och tar inte skapa/redigera mallen
 		 *------------------------------------------*/
-		private void Form1_Shown(object sender, System.EventArgs e)
+		private void FormMain_Shown(object sender, System.EventArgs e)
 		{
 			// The progress bar that StartUpSession opened closes once the toolbar shows.
 			m_CommonClass.StopProgressBar();
@@ -1382,7 +1382,7 @@ namespace PyXML2Word
 			MessageBox.Show("Hjälp");
 		}
 		#endregion
-		private void Form1_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void FormMain_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 		}
 
@@ -1398,7 +1398,7 @@ namespace PyXML2Word
 			Close();
 		}
 
-		private void Form1_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		private void FormMain_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 
 		}
@@ -1413,20 +1413,20 @@ namespace PyXML2Word
 			Close();
 		}
 
-		private void button1_Click_2(object sender, System.EventArgs e)
+		private void btnField_Click(object sender, System.EventArgs e)
 		{
 			// The field dialog is shown modally, so the toolbar waits until it closes.
 			m_CommonClass.OpenFormFieldsDialog();
 		}
 
-		private void button2_Click_1(object sender, System.EventArgs e)
+		private void btnQuit_Click(object sender, System.EventArgs e)
 		{
 			// Closing the toolbar leaves Word and the document open; nothing in this form quits
 			// Word.
 			Close();
 		}
 
-		private void button3_Click_1(object sender, System.EventArgs e)
+		private void btnDelete_Click(object sender, System.EventArgs e)
 		{
 			// Whatever is selected in the document at that moment is deleted.
 			m_CommonClass.DeleteSelection();
@@ -1478,7 +1478,7 @@ namespace PyXML2Word
 		}
 		#endregion
 
-		private void button4_Click(object sender, EventArgs e)
+		private void btnHelp_Click(object sender, EventArgs e)
 		{
 			// The help window is modal.
 			FormHelp formHelp = new FormHelp();

@@ -19,7 +19,7 @@ namespace PyXML2Word
 			InitializeComponent();
 		}
 		
-		private void Form4_Load(object sender, EventArgs e)
+		private void FormProgressBar_Load(object sender, EventArgs e)
 		{
 		}
 		
@@ -75,7 +75,7 @@ namespace PyXML2Word
 			this.Name = "FormProgressBar";
 			this.Text = " Pyramid";
 			this.TopMost = true;
-			this.Load += new System.EventHandler(this.Form4_Load);
+			this.Load += new System.EventHandler(this.FormProgressBar_Load);
 			this.Shown += new System.EventHandler(this.FormProgressBar_Shown);
 			this.ResumeLayout(false);
 		}
