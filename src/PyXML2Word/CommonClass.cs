@@ -248,7 +248,7 @@ namespace PyXML2Word
 			}
 		}
 
-		public bool FieldNameAlreadyExists(string sTry)
+		public bool FieldNameIsFree(string sTry)
 		{
 			bool b = false;
 
@@ -742,16 +742,16 @@ namespace PyXML2Word
 		}
 
 
-		public bool EndsWidd(string value, string with)
+		public bool EndsWith(string value, string with)
 		{
 			return value.EndsWith(with, true, CultureInfo.CurrentCulture);
 		}
 
 		public bool isImage(string value)
 		{
-			return (EndsWidd(value, ".bmp") || EndsWidd(value, ".jpg") ||
-					EndsWidd(value, ".png") || EndsWidd(value, ".gif") ||
-					EndsWidd(value, ".ico"));
+			return (EndsWith(value, ".bmp") || EndsWith(value, ".jpg") ||
+					EndsWith(value, ".png") || EndsWith(value, ".gif") ||
+					EndsWith(value, ".ico"));
 		}
 
 

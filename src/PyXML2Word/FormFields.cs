@@ -389,7 +389,7 @@ namespace PyXML2Word
             }
         }
         /// <summary>
-        /// Appends _1, _2 and so on to the name and asks CommonClass.FieldNameAlreadyExists about
+        /// Appends _1, _2 and so on to the name and asks CommonClass.FieldNameIsFree about
         /// each candidate, stopping at the first one for which it returns true; that candidate
         /// replaces the input through ref. For PYOF_FOT_5 the first try is PYOF_FOT_5_1, and j
         /// grows only while the call returns false.
@@ -403,7 +403,7 @@ namespace PyXML2Word
             while (firstOKTry == false)
             {
                 orgFieldName = sIn + "_" + j.ToString();
-                firstOKTry = m_CommonClass.FieldNameAlreadyExists(orgFieldName);
+                firstOKTry = m_CommonClass.FieldNameIsFree(orgFieldName);
                 j += 1;
             }
             sIn = orgFieldName;
