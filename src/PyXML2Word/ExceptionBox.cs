@@ -107,7 +107,7 @@ namespace PyXML2Word
         }
         private System.ComponentModel.IContainer components = null;
 
-        private ExceptionBox(Exception ex, string xtraInfo, CommonClass.ProgramInputArgs PC1)
+        private ExceptionBox(Exception ex, string xtraInfo, CommonClass.ProgramInputArgs programInputArgs)
         {
             // When extra info is given it is followed by a row of 125 dashes, because PadLeft pads
             // the single dash out to a total width of 125; an empty string adds nothing at all.
@@ -120,9 +120,9 @@ namespace PyXML2Word
 
             // Booleans are printed as Ja/Nej, and the document file name appears only when
             // gbEditTemplate is false; in template-editing mode the Dokument line stays empty.
-            string res = "OpenOffice/LibreOffice: " + (PC1.gbOpenOffice ? "Ja" : "Nej") + "\nEditera mall: " +
-                (PC1.gbEditTemplate ? "Ja" : "Nej") + "\nMallnamn: " + PC1.gsWordTemplateName + "\nXML-fil: " +
-                PC1.gsXMLFileName + "\nDokument: " + ((!PC1.gbEditTemplate) ? PC1.gsWordDocFileName : "") +
+            string res = "OpenOffice/LibreOffice: " + (programInputArgs.gbOpenOffice ? "Ja" : "Nej") + "\nEditera mall: " +
+                (programInputArgs.gbEditTemplate ? "Ja" : "Nej") + "\nMallnamn: " + programInputArgs.gsWordTemplateName + "\nXML-fil: " +
+                programInputArgs.gsXMLFileName + "\nDokument: " + ((!programInputArgs.gbEditTemplate) ? programInputArgs.gsWordDocFileName : "") +
                 "\n\n";
                 
                 descriptionLabel.Text = xtraInfoLine + res + GetDescription(ex);
@@ -201,10 +201,10 @@ namespace PyXML2Word
         /// <summary>
         /// Shows the given exception in this exception dialog box.
         /// </summary>
-        public static void Show(Exception ex,string extraInfo, CommonClass.ProgramInputArgs PC1)
+        public static void Show(Exception ex,string extraInfo, CommonClass.ProgramInputArgs programInputArgs)
         {
             // ShowDialog blocks the caller until the user presses OK or closes the window.
-            using (ExceptionBox dialog = new ExceptionBox(ex, extraInfo, PC1))
+            using (ExceptionBox dialog = new ExceptionBox(ex, extraInfo, programInputArgs))
                 dialog.ShowDialog();
         }
         private void OKButton_Click(object sender, EventArgs e)

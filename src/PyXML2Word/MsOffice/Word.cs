@@ -475,7 +475,7 @@ namespace PyXML2Word.MsOffice
 
         private void FindAndReplaceInRange(Hashtable dnrs, object find, object range)
         {
-            string currenval;
+            string currentValue;
             string includingDnr;
 
             if (dnrs == null)
@@ -488,11 +488,11 @@ namespace PyXML2Word.MsOffice
                     {
                         break;
                     }
-                    if (!m_CommonClass.GetMatchForAnyDnrInHeaderFooter(Text, out currenval))
+                    if (!m_CommonClass.GetMatchForAnyDnrInHeaderFooter(Text, out currentValue))
                     {
                         break;
                     }
-                    FindAndReplaceAll(find, currenval, "");
+                    FindAndReplaceAll(find, currentValue, "");
                 }
             }
             else
@@ -799,8 +799,8 @@ namespace PyXML2Word.MsOffice
 
             if (fiTemplate.Extension.ToLower() == ".ott" || (!m_CommonClass.programInputArgs.gbEditTemplate && fiSaveTo.Extension.ToLower() == ".odt"))
             {
-                string closs = "SOFTWARE\\Classes\\CLSID\\{D9BB9D1D-BFA9-4357-9F11-9A2E9061F06E}";
-                Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(closs);
+                string clsidKey = "SOFTWARE\\Classes\\CLSID\\{D9BB9D1D-BFA9-4357-9F11-9A2E9061F06E}";
+                Microsoft.Win32.RegistryKey rkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(clsidKey);
                 if (rkey == null)
                 {
                     m_CommonClass.ShowErrorBox("För att kunna öppna/skriva ODF Textdokument behöver du installera\n'Sun ODF Plugin for Microsoft Office'.\nLadda ner från http://www.sun.com/software/star/odf_plugin/index.jsp .");

@@ -347,10 +347,10 @@ namespace PyXML2Word.OpenOffice
                     bool isParsable = byte.TryParse(cellName.Substring(1, 1), out table_row_number);
                     if (isParsable && table_row_number == row)
                     {
-                        int fieldName_argument = Convert.ToChar(cellName.Substring(0, 1));
-                        if (fieldName_argument >= 65 && fieldName_argument <= 90)
+                        int columnLetter = Convert.ToChar(cellName.Substring(0, 1));
+                        if (columnLetter >= 65 && columnLetter <= 90)
                         {
-                            table.Add(Convert.ToInt32(fieldName_argument - 64), Convert.ToInt32(fieldArgs[2]));
+                            table.Add(Convert.ToInt32(columnLetter - 64), Convert.ToInt32(fieldArgs[2]));
                         }
                     }
                 }
@@ -376,8 +376,8 @@ namespace PyXML2Word.OpenOffice
 
             XStyleFamiliesSupplier xSupplier = (XStyleFamiliesSupplier)xTextDocument;
             XNameAccess xNameAccessStyles = xSupplier.getStyleFamilies();
-            XNameContainer xNameContaierStyles = (XNameContainer)xNameAccessStyles.getByName("PageStyles").Value;
-            XStyle xStyle = (XStyle)xNameContaierStyles.getByName(pageStyleName).Value;
+            XNameContainer xNameContainerStyles = (XNameContainer)xNameAccessStyles.getByName("PageStyles").Value;
+            XStyle xStyle = (XStyle)xNameContainerStyles.getByName(pageStyleName).Value;
 
             XPropertySet xStylePropSet = (XPropertySet)xStyle;
             if (!headerFooterIsOn(xStylePropSet, headerOrFooter))
@@ -402,8 +402,8 @@ namespace PyXML2Word.OpenOffice
 
         private void FindAndReplaceNonFieldsInDocument(Hashtable dnrs)
         {
-            XReplaceable xRepRperties = (XReplaceable)xTextDocument;
-            XReplaceDescriptor xReplaceDescriptor = xRepRperties.createReplaceDescriptor();
+            XReplaceable xReplaceable = (XReplaceable)xTextDocument;
+            XReplaceDescriptor xReplaceDescriptor = xReplaceable.createReplaceDescriptor();
             if (dnrs != null)
             {
                 xReplaceDescriptor.setPropertyValue("SearchRegularExpression", new Any(false));
@@ -415,7 +415,7 @@ namespace PyXML2Word.OpenOffice
                     var x = m_CommonClass.HeaderFooterFieldFormat(value.dnr.ToString());
                     xReplaceDescriptor.setSearchString(x);
                     xReplaceDescriptor.setReplaceString(value.value);
-                    int nrOfKeysReplaced = xRepRperties.replaceAll(xReplaceDescriptor);
+                    int nrOfKeysReplaced = xReplaceable.replaceAll(xReplaceDescriptor);
                 }
             }
             else
@@ -423,7 +423,7 @@ namespace PyXML2Word.OpenOffice
                 xReplaceDescriptor.setPropertyValue("SearchRegularExpression", new Any(true));
                 xReplaceDescriptor.setSearchString(@"\[D[0-9]{3,5}\]");
                 xReplaceDescriptor.setReplaceString("");
-                int nrOfKeysReplaced = xRepRperties.replaceAll(xReplaceDescriptor);
+                int nrOfKeysReplaced = xReplaceable.replaceAll(xReplaceDescriptor);
             }
         }
 
@@ -454,10 +454,10 @@ namespace PyXML2Word.OpenOffice
 
                     if (((XServiceInfo)xTextFld).supportsService("com.sun.star.text.textfield.Input"))
                     {
-                        string calcInput;
+                        string hint;
                         try
                         {
-                            calcInput = (string)((XPropertySet)xTextFld).getPropertyValue("Hint").Value;
+                            hint = (string)((XPropertySet)xTextFld).getPropertyValue("Hint").Value;
                         }
                         catch
                         {
@@ -465,14 +465,14 @@ namespace PyXML2Word.OpenOffice
                         }
                         string[] fieldArgs = null;
 
-                        if (!m_CommonClass.DocumentFieldIsValidPyramidField(ref fieldArgs, calcInput)) continue;
+                        if (!m_CommonClass.DocumentFieldIsValidPyramidField(ref fieldArgs, hint)) continue;
 
                         string fieldType = fieldArgs[1];
                         if (fieldType == "HUVUD")
                         {
                             if (!SetDocHashTableValues(xTextFld, ref documentHashtable, fieldArgs))
                             {
-                                headerDocFields.Add(calcInput);
+                                headerDocFields.Add(hint);
                             }
                         }
                         else if (fieldType == "ARTRAD")
@@ -487,7 +487,7 @@ namespace PyXML2Word.OpenOffice
                         {
                             if (!SetDocHashTableValues(xTextFld, ref documentHashtable, fieldArgs))
                             {
-                                footerDocFields.Add(calcInput);
+                                footerDocFields.Add(hint);
                             }
                         }
                     }
@@ -627,17 +627,17 @@ namespace PyXML2Word.OpenOffice
                     {
                         Any xAns = xEnumTxtFields.nextElement();
                         XTextField xTextFld = (XTextField)xAns.Value;
-                        string calcInput;
+                        string hint;
                         try
                         {
-                            calcInput = (string)((XPropertySet)xTextFld).getPropertyValue("Hint").Value;
+                            hint = (string)((XPropertySet)xTextFld).getPropertyValue("Hint").Value;
                         }
                         catch
                         {
                             continue;
                         }
 
-                        if (calcInput == formFieldName)
+                        if (hint == formFieldName)
                         {
                             XTextRange xTextRange = xTextFld.getAnchor();
                             if (m_CommonClass.isImage(dnr.value))

@@ -20,10 +20,10 @@ namespace PyXML2Word.WinApi
 		public delegate bool IECallBack(int hwnd, int lParam);
 
 		[DllImport("user32.dll",EntryPoint="EnumWindows")]
-		public static extern int EnumWindows(IECallBack x, int y);
+		public static extern int EnumWindows(IECallBack lpEnumFunc, int lParam);
 
 		[DllImport("user32.dll",EntryPoint="GetWindowText")]
-		public static extern void GetWindowText(int h,System.Text.StringBuilder s,int nMaxCount);
+		public static extern void GetWindowText(int hWnd, System.Text.StringBuilder lpString, int nMaxCount);
 
 		[DllImport("user32.dll")]
 		public static extern int FindWindow(string strclassName, string strWindowName);
