@@ -196,7 +196,7 @@ namespace PyXML2Word
 			{
 				if (!programInputArgs.gbOpenOffice)
 				{
-					string sDocBaseName = m_Word.LoadDocument();
+					m_Word.LoadDocument();
 				}
 				else
 					m_OpenOffice.LoadDocument(programInputArgs.gsWordTemplateName, false);
@@ -237,8 +237,7 @@ namespace PyXML2Word
 				}
 				else
 				{
-					bool b = m_Word.AddFieldsToWrkTables();
-					return b;
+					return m_Word.AddFieldsToWrkTables();
 				}
 			}
 			catch (Exception e)
@@ -250,14 +249,10 @@ namespace PyXML2Word
 
 		public bool FieldNameIsFree(string sTry)
 		{
-			bool b = false;
-
 			if (programInputArgs.gbOpenOffice)
-				b = !m_OpenOffice.FormNameExists(sTry);
+				return !m_OpenOffice.FormNameExists(sTry);
 			else
-				b = !m_Word.FormNameExists(sTry);
-
-			return b;
+				return !m_Word.FormNameExists(sTry);
 		}
 
 		public void StartProgressBar()
@@ -555,7 +550,7 @@ namespace PyXML2Word
 									artRowType rad = new artRowType();
 									rad.rowNr = artRowCount;
 									AddDnrsFromDescr(rad);
-									myRows.artRows.Add((artRowCount), rad);
+									myRows.artRows.Add(artRowCount, rad);
 								}
 								else if (sSectionName == SECTION_TEXT)
 								{
@@ -765,8 +760,7 @@ namespace PyXML2Word
 
 		public string HeaderFooterFieldFormat(string dnr)
 		{
-			string s = fldNameL + dnr + CommonClass.fldNameR;
-			return s;
+			return fldNameL + dnr + fldNameR;
 		}
 
 		public void CreateDirectory()
@@ -801,11 +795,7 @@ namespace PyXML2Word
 
 		public void OpenFormFieldsDialog()
 		{
-			FormFields f;
-			if (programInputArgs.gbOpenOffice)
-				f = new FormFields(this);
-			else
-				f = new FormFields(this);
+			FormFields f = new FormFields(this);
 			f.ShowDialog();
 		}
 

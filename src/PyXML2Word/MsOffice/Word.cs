@@ -29,12 +29,10 @@ namespace PyXML2Word.MsOffice
         }
         private object GetWordProperty(string propertyName, object obj)
         {
-            object retObj = obj.GetType().InvokeMember(
+            return obj.GetType().InvokeMember(
                 propertyName,
                 BindingFlags.GetProperty,
                 null, obj, null);
-
-            return retObj;
         }
 
         private void ShowAndActivateApplication()
@@ -60,8 +58,7 @@ namespace PyXML2Word.MsOffice
                 documents, new object[1] { filePath });
             document = GetWordProperty("ActiveDocument", wordApplication);
             formFields = GetWordProperty("Formfields", document);
-            object retval = GetWordProperty("Name", document);
-            string name = (string)retval;
+            string name = (string)GetWordProperty("Name", document);
 
             wordApplication.GetType().InvokeMember(
                     "Visible", BindingFlags.Public | BindingFlags.Instance |
@@ -75,9 +72,6 @@ namespace PyXML2Word.MsOffice
 
         public string LoadDocument()
         {
-            object missingValue = m_CommonClass.programInputArgs.gsWordTemplateName;
-            object objFalse = (bool)true;
-
             Process[] proc1 = Process.GetProcessesByName(PROC_WORD);
             wordApplication = Microsoft.VisualBasic.Interaction.CreateObject("Word.Application");
             Process[] proc2 = Process.GetProcessesByName(PROC_WORD);
@@ -89,8 +83,7 @@ namespace PyXML2Word.MsOffice
                 documents, new object[4] { m_CommonClass.programInputArgs.gsWordTemplateName, false, (int)WordWdFormat.wdFormatDocument, true });
             document = GetWordProperty("ActiveDocument", wordApplication);
 
-            object retval = GetWordProperty("Name", document);
-            string name = (string)retval;
+            string name = (string)GetWordProperty("Name", document);
 
             wordSelection = GetWordProperty("Selection", wordApplication);
             selRange = GetWordProperty("Range", wordSelection);
@@ -100,8 +93,6 @@ namespace PyXML2Word.MsOffice
 
         public void SaveDocument()
         {
-            object fName = m_CommonClass.programInputArgs.gsWordDocFileName;
-
             document.GetType().InvokeMember("SaveAs",
                 BindingFlags.InvokeMethod, null,
                 document, new object[] { m_CommonClass.programInputArgs.gsWordDocFileName });
@@ -129,8 +120,6 @@ namespace PyXML2Word.MsOffice
         private void InsertIntoRange(string value, object Range)
         {
             object InlineShapes;
-            object inlineShape;
-            object textfieldO;
 
             if (m_CommonClass.isImage(value))
             {
@@ -138,16 +127,16 @@ namespace PyXML2Word.MsOffice
                 {
                     InlineShapes = GetWordProperty("InlineShapes", Range);
 
-                    textfieldO = Range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
+                    Range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
                         BindingFlags.SetProperty, null, Range, new object[1] { "" });
-                    inlineShape = InlineShapes.GetType().InvokeMember("AddPicture",
+                    InlineShapes.GetType().InvokeMember("AddPicture",
                         BindingFlags.InvokeMethod, null,
                         InlineShapes, new object[1] { m_CommonClass.programInputArgs.gsBmpPath + value });
                 }
             }
             else
             {
-                textfieldO = Range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
+                Range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
                     BindingFlags.SetProperty, null, Range, new object[1] { value });
             }
         }
@@ -195,8 +184,7 @@ namespace PyXML2Word.MsOffice
                                         formTables, new object[1] { idx });
 
                     object FormRows = GetWordProperty("Rows", formTable);
-                    object rCount = GetWordProperty("Count", FormRows);  //r:count
-                    int rows = (int)rCount;
+                    int rows = (int)GetWordProperty("Count", FormRows);
 
                     for (int r = 1; r <= rows; r++)
                     {
@@ -205,8 +193,7 @@ namespace PyXML2Word.MsOffice
                             FormRows, new object[1] { r });
 
                         object FormCells = GetWordProperty("Cells", FormRow);
-                        object cellCount = GetWordProperty("Count", FormCells);  //c:count
-                        int cells = (int)cellCount;
+                        int cells = (int)GetWordProperty("Count", FormCells);
 
                         for (int c = 1; c <= cells; c++)
                         {
@@ -221,7 +208,7 @@ namespace PyXML2Word.MsOffice
                             {
                                 if (orderLines)
                                 {
-                                    fieldTable.Add(Convert.ToInt32(c), Convert.ToInt32(fieldArgs[2]));
+                                    fieldTable.Add(c, Convert.ToInt32(fieldArgs[2]));
 
                                     ItemRowTableIdx = idx;
                                 }
@@ -260,8 +247,7 @@ namespace PyXML2Word.MsOffice
                                     formTables, new object[1] { tableIdx });
 
                 object FormRows = GetWordProperty("Rows", formTable);
-                object rCount = GetWordProperty("Count", FormRows);  //r:count
-                int rows = (int)rCount;
+                int rows = (int)GetWordProperty("Count", FormRows);
 
                 for (int r = 1; r <= rows; r++)
                 {
@@ -270,8 +256,7 @@ namespace PyXML2Word.MsOffice
                         FormRows, new object[1] { r });
 
                     object FormCells = GetWordProperty("Cells", FormRow);
-                    object cellCount = GetWordProperty("Count", FormCells);  //c:count
-                    int cells = (int)cellCount;
+                    int cells = (int)GetWordProperty("Count", FormCells);
 
                     for (int c = 1; c <= cells; c++)
                     {
@@ -331,8 +316,7 @@ namespace PyXML2Word.MsOffice
                     BindingFlags.InvokeMethod, null,
                     formFields, new object[1] { idx });
 
-                object retval = GetWordProperty("Name", formfieldO);
-                string fieldName = (string)retval;
+                string fieldName = (string)GetWordProperty("Name", formfieldO);
                 string[] fieldArgs = null;
 
                 if (!m_CommonClass.DocumentFieldIsValidPyramidField(ref fieldArgs, fieldName))
@@ -384,12 +368,11 @@ namespace PyXML2Word.MsOffice
 
             object artRows = GetWordProperty("Rows", artRowTable);
             object itemCols = GetWordProperty("Columns", artRowTable);
-            object colCount = GetWordProperty("Count", itemCols);
-            int cols = (int)colCount;
+            int cols = (int)GetWordProperty("Count", itemCols);
 
             for (int idx = 0; idx < m_CommonClass.artRowCount; idx++)
             {
-                object add = artRows.GetType().InvokeMember("Add", BindingFlags.Public | BindingFlags.Instance |
+                artRows.GetType().InvokeMember("Add", BindingFlags.Public | BindingFlags.Instance |
                      BindingFlags.InvokeMethod, null, artRows, new object[1] { System.Type.Missing });
             }
 
@@ -397,7 +380,7 @@ namespace PyXML2Word.MsOffice
             {
                 object DelRow = artRows.GetType().InvokeMember("Item", BindingFlags.Public | BindingFlags.Instance |
                     BindingFlags.InvokeMethod, null, artRows, new object[1] { 2 });
-                object delete = DelRow.GetType().InvokeMember("Delete", BindingFlags.Public | BindingFlags.Instance |
+                DelRow.GetType().InvokeMember("Delete", BindingFlags.Public | BindingFlags.Instance |
                   BindingFlags.InvokeMethod, null, DelRow, null);
             }
 
@@ -448,7 +431,7 @@ namespace PyXML2Word.MsOffice
                             object artRowCell = artRowTable.GetType().InvokeMember("Cell", BindingFlags.Public | BindingFlags.Instance |
                              BindingFlags.InvokeMethod, null, artRowTable, new object[2] { r + 1, c });
                             object range = GetWordProperty("Range", artRowCell);
-                            object textfieldO = range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
+                            range.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
                               BindingFlags.SetProperty, null, range, new object[1] { textRowValue });
                         }
                         catch
@@ -467,10 +450,9 @@ namespace PyXML2Word.MsOffice
 
         private bool InHeaderFooter(object selRange)
         {
-            bool InHeaderFooter = (bool)selRange.GetType().InvokeMember(
+            return (bool)selRange.GetType().InvokeMember(
                     "Information", BindingFlags.Public | BindingFlags.Instance |
                     BindingFlags.GetProperty, null, selRange, new object[1] { WordWdInformation.wdInHeaderFooter });
-            return InHeaderFooter;
         }
 
         private void FindAndReplaceInRange(Hashtable dnrs, object find, object range)
@@ -502,8 +484,6 @@ namespace PyXML2Word.MsOffice
                 IEnumerator e = valueColl.GetEnumerator();
                 while (e.MoveNext())
                 {
-                    string Text = (string)GetWordProperty("Text", range);
-
                     CommonClass.dnrType dnrVal = (CommonClass.dnrType)e.Current;
                     string replaceWithValue = dnrVal.value;
 
@@ -696,9 +676,8 @@ namespace PyXML2Word.MsOffice
             }
         }
 
-        private void FindAndReplaceAll(object ofind, string findStr, string replaceWithStr)
+        private void FindAndReplaceAll(object find, string findStr, string replaceWithStr)
         {
-            object find = ofind;
             find.GetType().InvokeMember("ClearFormatting", BindingFlags.Public | BindingFlags.Instance |
                   BindingFlags.InvokeMethod, null, find, null);
             find.GetType().InvokeMember("Text", BindingFlags.Public | BindingFlags.Instance |
@@ -724,8 +703,7 @@ namespace PyXML2Word.MsOffice
         public bool FormNameExists(string sName)
         {
             object formfields = GetWordProperty("Formfields", document);
-            object countO = GetWordProperty("Count", formfields);
-            int count = (int)countO;
+            int count = (int)GetWordProperty("Count", formfields);
             bool retval = false;
 
             for (int idx = 1; idx <= count; idx ++)
@@ -734,8 +712,7 @@ namespace PyXML2Word.MsOffice
                     BindingFlags.InvokeMethod, null,
                     formfields, new object[1] { idx });
 
-                object nameO = GetWordProperty("Name", formfieldO);
-                string name = (string)nameO;
+                string name = (string)GetWordProperty("Name", formfieldO);
                 if (sName == name)
                     retval = true;
             }

@@ -152,7 +152,7 @@ namespace PyXML2Word.OpenOffice
             value = null;
             target = "";
 
-            bool missing = GetRegistryKey(regKey + OO_REG_URE_INSTALL_KEY, OO_REG_URE_INSTALL_NAME, false, out target, out value);
+            GetRegistryKey(regKey + OO_REG_URE_INSTALL_KEY, OO_REG_URE_INSTALL_NAME, false, out target, out value);
 
             if (value != null)
             {
@@ -233,22 +233,19 @@ namespace PyXML2Word.OpenOffice
 
         private XFileIdentifierConverter GetXFileIdentifierConverter()
         {
-            XFileIdentifierConverter xFileIdentifierConverter = (XFileIdentifierConverter)localContext.getServiceManager().createInstanceWithContext("com.sun.star.ucb.FileContentProvider", localContext);
-            return xFileIdentifierConverter;
+            return (XFileIdentifierConverter)localContext.getServiceManager().createInstanceWithContext("com.sun.star.ucb.FileContentProvider", localContext);
         }
 
         private string ConvertToURL(string filePath)
         {
             string systemPath = System.IO.Path.GetPathRoot(filePath);
             XFileIdentifierConverter xfic = GetXFileIdentifierConverter();
-            string url = xfic.getFileURLFromSystemPath(systemPath, filePath);
-            return url;
+            return xfic.getFileURLFromSystemPath(systemPath, filePath);
         }
         private string ConvertFromURL(string URL)
         {
             XFileIdentifierConverter xfic = GetXFileIdentifierConverter();
-            string filePath = xfic.getSystemPathFromFileURL(URL);
-            return filePath;
+            return xfic.getSystemPathFromFileURL(URL);
         }
 
         public bool LoadDocument(string filePath, bool openTemplate)
@@ -350,7 +347,7 @@ namespace PyXML2Word.OpenOffice
                         int columnLetter = Convert.ToChar(cellName.Substring(0, 1));
                         if (columnLetter >= 65 && columnLetter <= 90)
                         {
-                            table.Add(Convert.ToInt32(columnLetter - 64), Convert.ToInt32(fieldArgs[2]));
+                            table.Add(columnLetter - 64, Convert.ToInt32(fieldArgs[2]));
                         }
                     }
                 }
@@ -412,10 +409,9 @@ namespace PyXML2Word.OpenOffice
                 while (enumerator.MoveNext())
                 {
                     CommonClass.dnrType value = (CommonClass.dnrType)enumerator.Current;
-                    var x = m_CommonClass.HeaderFooterFieldFormat(value.dnr.ToString());
-                    xReplaceDescriptor.setSearchString(x);
+                    xReplaceDescriptor.setSearchString(m_CommonClass.HeaderFooterFieldFormat(value.dnr.ToString()));
                     xReplaceDescriptor.setReplaceString(value.value);
-                    int nrOfKeysReplaced = xReplaceable.replaceAll(xReplaceDescriptor);
+                    xReplaceable.replaceAll(xReplaceDescriptor);
                 }
             }
             else
@@ -423,7 +419,7 @@ namespace PyXML2Word.OpenOffice
                 xReplaceDescriptor.setPropertyValue("SearchRegularExpression", new Any(true));
                 xReplaceDescriptor.setSearchString(@"\[D[0-9]{3,5}\]");
                 xReplaceDescriptor.setReplaceString("");
-                int nrOfKeysReplaced = xReplaceable.replaceAll(xReplaceDescriptor);
+                xReplaceable.replaceAll(xReplaceDescriptor);
             }
         }
 
@@ -619,8 +615,7 @@ namespace PyXML2Word.OpenOffice
                     string[] fieldArgs = formFieldName.Split(splitter);
                     int dnrLabel = Convert.ToInt32(fieldArgs[2]);
                     var dnr = (CommonClass.dnrType)dnrs[dnrLabel];
-                    string value;
-                    value = dnr.value;
+                    string value = dnr.value;
 
                     xEnumTxtFields = xEnumTxtFieldsAccess.createEnumeration();
                     while (xEnumTxtFields.hasMoreElements())
