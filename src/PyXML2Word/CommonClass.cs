@@ -146,8 +146,8 @@ namespace PyXML2Word
 					if (p > 0)
 						sDocBaseName = sDocBaseName.Substring(0, p);
 					foundWindowCaption = "";
-					lookupCaption = "Microsoft Word";
-					lookupCaption2 = "Microsoft Word";
+					lookupCaption = Word.WORD_CAPTION;
+					lookupCaption2 = Word.WORD_CAPTION;
 				}
 				else
 				{
@@ -158,8 +158,8 @@ namespace PyXML2Word
 					if (p > 0)
 						sDocBaseName = sDocBaseName.Substring(0, p);
 					foundWindowCaption = "";
-					lookupCaption = "OpenOffice.org Writer";
-					lookupCaption2 = "LibreOffice Writer";
+					lookupCaption = OpenOfficeWriter.WRITER_CAPTION_OOO;
+					lookupCaption2 = OpenOfficeWriter.WRITER_CAPTION_LIBRE;
 				}
 				WinApi.NativeMethods.EnumWindows(new WinApi.NativeMethods.IECallBack(EnumWindowCallBack), 0);
 
@@ -275,14 +275,14 @@ namespace PyXML2Word
 			{
 				try
 				{
-					Process[] processesBefore = Process.GetProcessesByName("soffice");
+					Process[] processesBefore = Process.GetProcessesByName(OpenOfficeWriter.PROCESSNAME_OO);
 					m_OpenOffice = new OpenOfficeWriter(this);
 					if (!m_OpenOffice.InitiateComponentLoader())
 					{
 						ShowErrorBox("Kan inte initiera OpenOffice/LibreOffice Writer. (098)");
 						Continue = false;
 					}
-					Process[] processesAfter = Process.GetProcessesByName("soffice");
+					Process[] processesAfter = Process.GetProcessesByName(OpenOfficeWriter.PROCESSNAME_OO);
 					GetWordOrWriterProcess(processesBefore, processesAfter);
 				}
 				catch (Exception e)

@@ -417,7 +417,7 @@ namespace PyXML2Word.OpenOffice
             else
             {
                 xReplaceDescriptor.setPropertyValue("SearchRegularExpression", new Any(true));
-                xReplaceDescriptor.setSearchString(@"\[D[0-9]{3,5}\]");
+                xReplaceDescriptor.setSearchString(CommonClass.dnrRegexPattern);
                 xReplaceDescriptor.setReplaceString("");
                 xReplaceable.replaceAll(xReplaceDescriptor);
             }
