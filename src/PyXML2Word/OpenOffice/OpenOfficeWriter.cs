@@ -656,8 +656,7 @@ namespace PyXML2Word.OpenOffice
 
         private XTextContent GetGraphicObject(string imagePath)
         {
-            object xGraphicObject = ((XMultiServiceFactory)xComponent).createInstance("com.sun.star.text.GraphicObject");
-            XTextContent xTextContent = (XTextContent)xGraphicObject;
+            XTextContent xTextContent = (XTextContent)((XMultiServiceFactory)xComponent).createInstance("com.sun.star.text.GraphicObject");
             XPropertySet xTextContentProps = (XPropertySet)xTextContent;
             xTextContentProps.setPropertyValue("AnchorType", new Any(typeof(TextContentAnchorType), TextContentAnchorType.AS_CHARACTER));
 
@@ -764,11 +763,9 @@ namespace PyXML2Word.OpenOffice
         {
             try
             {
-                object xTextField = ((XMultiServiceFactory)xComponent).createInstance("com.sun.star.text.textfield.Input");
-                XTextField xTextFld = (XTextField)xTextField;
+                XTextField xTextFld = (XTextField)((XMultiServiceFactory)xComponent).createInstance("com.sun.star.text.textfield.Input");
                 XPropertySet xFldPropSet = (XPropertySet)xTextFld;
-                Any val = new Any(" ");
-                xFldPropSet.setPropertyValue("Content", val);
+                xFldPropSet.setPropertyValue("Content", new Any(" "));
                 //Sätt namn på field
                 xFldPropSet.setPropertyValue("Hint", new Any(name));
 
@@ -777,8 +774,6 @@ namespace PyXML2Word.OpenOffice
                 if (xCellRange.Value != null)
                 {
                     XCell cell = (XCell)xCellRange.Value;
-                    XPropertySet xCellPropertiesSet = (XPropertySet)cell;
-                    var cellName = (string)xCellPropertiesSet.getPropertyValue("CellName").Value;
                     ((XText)cell).insertTextContent(xTextRange, (XTextContent)xTextFld, false);
                 }
                 else
@@ -847,8 +842,7 @@ namespace PyXML2Word.OpenOffice
             Property[] p = i.getProperties();
             for (int x = 0; x < p.Length; x++)
             {
-                var line = "";
-                line = p[x].Name
+                var line = p[x].Name
                 + " Type: "
                 + p[x].Type
                 + " Attr: "
